@@ -31,6 +31,8 @@ public class CarManager : MonoBehaviour
 			// The car's back points at the spawn center. CarColors needs at least amount entries.
 			SpawnCar(offsetV, Quaternion.FromToRotation(Vector3.back, GunshipSpawn - offsetV), CarColors[i], i);
 		}
+
+		CameraController.SetStartPositionAndSize();
 	}
 
 	public void RemoveCars()

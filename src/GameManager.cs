@@ -13,6 +13,7 @@ public class GameManager : MonoBehaviour
 
 
 	public static string VERSION = "0.0.6";
+	public string VersionURL = "https://itch.io/api/1/x/wharf/latest?target=exampledev/mini-wheels&channel_name=windows";
 	/// <summary>
 	/// Static so other scripts can read it. It is true from StartGame until ResetGame.
 	/// </summary>
@@ -53,7 +54,7 @@ public class GameManager : MonoBehaviour
 
 	private IEnumerator GetVersion()
 	{
-		UnityWebRequest www = UnityWebRequest.Get("https://itch.io/api/1/x/wharf/latest?target=exampledev/mini-wheels&channel_name=windows");
+		UnityWebRequest www = UnityWebRequest.Get(VersionURL);
 		yield return www.Send();
 		if (www.isError)
 		{
