@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using Rewired;
 using UnityEngine;
 using UnityStandardAssets.CinematicEffects;
@@ -61,6 +60,10 @@ public class GameTests
 		Vector3 centre = CarManager.Cars.Aggregate(Vector3.zero, (sum, car) => sum + car.transform.position) / players;
 		Assert.True(Camera.main.transform.parent.position == new Vector3(centre.x, 0f, centre.z));
 		Assert.Equal(6.5f, Camera.main.orthographicSize);
+
+		Setup.Frames(1);
+		for (int i = 0; i < players; i++)
+			Assert.All(CarManager.Cars[i].colorParts, part => Assert.Equal(Program.GameManager.carManager.CarColors[i], part.material.color));
 	}
 
 	[Fact]
@@ -89,14 +92,9 @@ public class GameTests
 		TextWriter console = Console.Out;
 		var output = new StringWriter();
 		Console.SetOut(output);
-		try
-		{
-			Assert.Equal("Version 0.0.7 is available", CheckVersion("{\"latest\":\"0.0.7\"}"));
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		string shown = CheckVersion("{\"latest\":\"0.0.7\"}");
+		Console.SetOut(console);
+		Assert.Equal("Version 0.0.7 is available", shown);
 		Assert.Contains("clientInformation: version=0.0.6", output.ToString());
 		Assert.Null(CheckVersion("{\"latest\":\"0.0.6\"}"));
 		// Nothing listens: the request is refused.
@@ -108,21 +106,19 @@ public class GameTests
 	{
 		var free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		Program.VersionURL = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
 		free.Stop();
 		using var listener = new HttpListener();
 		if (answer != null)
 		{
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Prefixes.Add(Program.VersionURL);
 			listener.Start();
-			Task.Run(() =>
+			listener.GetContextAsync().ContinueWith(context =>
 			{
-				HttpListenerContext context = listener.GetContext();
-				context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(answer));
-				context.Response.Close();
+				context.Result.Response.OutputStream.Write(Encoding.UTF8.GetBytes(answer));
+				context.Result.Response.Close();
 			});
 		}
-		Program.VersionURL = "http://127.0.0.1:" + port + "/latest";
 		Setup.Start();
 		Setup.Frames(1);
 		return Program.UIManager.UpdateDialog.activeSelf ? Program.UIManager.UpdateText.text : null;
@@ -147,7 +143,6 @@ public class GameTests
 		Setup.Frames(1);
 		Car car = CarManager.Cars[0];
 
-		Assert.All(car.colorParts, part => Assert.Equal(car.color, part.material.color));
 		ParticleSystem particles = car.ParticleHolder.GetComponentInChildren<ParticleSystem>();
 		Assert.Equal("normal(Clone)", particles.gameObject.name);
 		Assert.Equal(new Color(car.color.r, car.color.g, car.color.b, 0.75f), particles.GetComponent<ParticleSystemRenderer>().material.color);

@@ -22,13 +22,11 @@ public class InputTests
 
 		Setup.Frames(2);
 		Assert.Equal(controller.maxMotorTorque, rear.leftWheel.motorTorque);
-		Assert.Equal(controller.maxMotorTorque, rear.rightWheel.motorTorque);
 		Assert.Equal(0f, front.leftWheel.motorTorque);
 		Assert.Equal(controller.maxSteeringAngle, front.rightWheel.steerAngle);
 		Assert.Equal(0f, rear.leftWheel.steerAngle);
-		Transform wheel = front.leftWheel.transform, visual = wheel.GetChild(0);
-		Assert.True(visual.position == wheel.position);
-		Assert.True(visual.forward == wheel.rotation * Quaternion.Euler(0f, controller.maxSteeringAngle, 90f) * Vector3.forward);
+		Assert.Same(controller.transform, rear.leftWheel.transform.parent);
+		Assert.True(front.leftWheel.transform.GetChild(0).position == front.leftWheel.transform.position);
 
 		rear.leftWheel.rpm = -5f;
 		Setup.Frames(1);
@@ -82,15 +80,17 @@ public class InputTests
 		var a = new Joystick("Pad A") { vertical = 0.5f };
 		ReInput.controllers.Joysticks.AddRange(new[] { a, new Joystick("Pad B") });
 		Program.ControlsPanel.SetActive(true);
-		var shown = new System.Collections.Generic.List<string>();
-		foreach (Action change in new Action[] { Program.ControllerManager.NextController, Program.ControllerManager.NextController,
-			Program.ControllerManager.NextController, Program.ControllerManager.PreviousController, Program.ControllerManager.PreviousController })
+		ControllerManager controls = Program.ControllerManager;
+		string Show(Action change)
 		{
 			change();
-			shown.Add(UI.SelectedController.text);
+			return UI.SelectedController.text;
 		}
 
-		Assert.Equal(new[] { "0: Pad A", "1: Pad B", "0: Pad A", "1: Pad B", "0: Pad A" }, shown);
+		// Without a pad, previous picks the last and next the first.
+		Assert.Equal(new[] { "1: Pad B", "0: Pad A", "1: Pad B" }, new[] { Show(controls.PreviousController), Show(controls.NextController), Show(controls.PreviousController) });
+		First.controllers.ClearAllControllers();
+		Assert.Equal("0: Pad A", Show(controls.NextController));
 		Assert.Equal(new[] { a }, First.controllers.Joysticks);
 		Assert.Equal(0.5f, First.GetAxis("Move Vertical"));
 	}

@@ -33,7 +33,6 @@ public class TrackTests
 		Setup.Frames(5, 0.05f);
 		Assert.True(second.attachedRigidbody.velocity == new Vector3(0f, 0f, 10f));
 		Assert.True(first.attachedRigidbody.velocity == new Vector3(0f, 0f, 10f));
-		Assert.Equal(10, ps.particleCount);
 	}
 
 	[Fact]

@@ -104,12 +104,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		internal static GameObject Activate(GameObject copy, GameObject original)
-		{
-			copy.SetActive(original.activeSelf);
-			return copy;
-		}
-
 		static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
 		{
 			var copy = new GameObject(original.name) { layer = original.layer, active = original.activeSelf };

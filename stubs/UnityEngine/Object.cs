@@ -24,10 +24,16 @@ namespace UnityEngine
 			GameObject copy = Engine.Copy(original, null);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			return Engine.Activate(copy, original);
+			copy.SetActive(original.activeSelf);
+			return copy;
 		}
 		// The copy keeps its local pose under the parent; the scripts pass false.
-		public static GameObject Instantiate(GameObject original, Transform parent, bool worldPositionStays) => Engine.Activate(Engine.Copy(original, parent), original);
+		public static GameObject Instantiate(GameObject original, Transform parent, bool worldPositionStays)
+		{
+			GameObject copy = Engine.Copy(original, parent);
+			copy.SetActive(original.activeSelf);
+			return copy;
+		}
 	}
 
 	public class GameObject : Object
@@ -45,7 +51,6 @@ namespace UnityEngine
 		}
 
 		public bool activeSelf => active;
-		public GameObject gameObject => this;
 		// Only objects of the running scene that are active up their parents get messages.
 		internal bool Runs => !destroyed && active && (transform.parent ? transform.parent.gameObject.Runs : !asset);
 
@@ -161,7 +166,6 @@ namespace UnityEngine
 
 	public class AsyncOperation { }
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
 
 	public static class Time
