@@ -46,14 +46,15 @@ public class CarController : MonoBehaviour
 			}
 			if (axleInfos[i].motor)
 			{
+				float torque = motor;
 				// When input opposes the wheel spin, torque is scaled by 10 to brake harder, for
 				// example 200 becomes 2000.
 				if (((axleInfos[i].leftWheel.rpm > 0f || axleInfos[i].rightWheel.rpm > 0f) && motor < 0f) || ((axleInfos[i].leftWheel.rpm < 0f || axleInfos[i].rightWheel.rpm < 0f) && motor > 0f))
 				{
-					motor *= 10f;
+					torque *= 10f;
 				}
-				axleInfos[i].leftWheel.motorTorque = motor;
-				axleInfos[i].rightWheel.motorTorque = motor;
+				axleInfos[i].leftWheel.motorTorque = torque;
+				axleInfos[i].rightWheel.motorTorque = torque;
 			}
 
 			ApplyLocalPositionToVisuals(axleInfos[i].leftWheel);

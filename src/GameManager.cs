@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour
 		{
 			// The first match is compared as text with VERSION. Any difference, older or newer,
 			// opens the update dialog.
-			Regex reg = new Regex("[0-9].[0-9].[0-9]");
+			Regex reg = new Regex("[0-9]+\\.[0-9]+\\.[0-9]+");
 			Match version = reg.Match(www.downloadHandler.text);
 
 			if (version.Success)

@@ -28,7 +28,8 @@ public class InputTests
 		Assert.Same(controller.transform, rear.leftWheel.transform.parent);
 		Assert.True(front.leftWheel.transform.GetChild(0).position == front.leftWheel.transform.position);
 
-		rear.leftWheel.rpm = -5f;
+		front.motor = true;
+		front.leftWheel.rpm = rear.leftWheel.rpm = -5f;
 		Setup.Frames(1);
 		Assert.Equal(controller.maxMotorTorque * 10f, rear.rightWheel.motorTorque);
 	}
