@@ -202,7 +202,7 @@ public class ControllerManager : MonoBehaviour
 		player.controllers.AddController(controller, false);
 	}
 
-	#region ESCAB
+	#region Change Keys
 	/// <summary>
 	/// Called by each key button with "up", "down", "left" or "right". The key itself is awaited in
 	/// a coroutine.
