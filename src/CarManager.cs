@@ -16,20 +16,19 @@ public class CarManager : MonoBehaviour
 	{
 		CameraController = Camera.main.GetComponentInParent<CameraController>();
 
-		Vector3 GunshipSpawn = Camera.main.GetComponent<Map>().SpawnLocation.position;
+		Vector3 spawnCenter = Camera.main.GetComponent<Map>().SpawnLocation.position;
 
 		for (int i = 0; i < amount; i++)
 		{
-			Vector3 offsetV;
-			offsetV = new Vector3();
+			Vector3 offsetV = new Vector3();
 			// Cars sit on a circle of radius amount/2. 360/amount is integer division, so with 3
 			// cars car 1 sits at 120 + 1 = 121 degrees.
-			offsetV.x = GunshipSpawn.x + amount * Mathf.Sin((360 / amount * i + 1) * Mathf.Deg2Rad) / 2;
-			offsetV.z = GunshipSpawn.z + amount * Mathf.Cos((360 / amount * i + 1) * Mathf.Deg2Rad) / 2;
-			offsetV.y = GunshipSpawn.y;
+			offsetV.x = spawnCenter.x + amount * Mathf.Sin((360 / amount * i + 1) * Mathf.Deg2Rad) / 2;
+			offsetV.z = spawnCenter.z + amount * Mathf.Cos((360 / amount * i + 1) * Mathf.Deg2Rad) / 2;
+			offsetV.y = spawnCenter.y;
 
 			// The car's back points at the spawn center. CarColors needs at least amount entries.
-			SpawnCar(offsetV, Quaternion.FromToRotation(Vector3.back, GunshipSpawn - offsetV), CarColors[i], i);
+			SpawnCar(offsetV, Quaternion.FromToRotation(Vector3.back, spawnCenter - offsetV), CarColors[i], i);
 		}
 
 		CameraController.SetStartPositionAndSize();
@@ -55,6 +54,6 @@ public class CarManager : MonoBehaviour
 		newCar.SpawnPointRotation = rotation;
 		newCar.color = color;
 		Cars.Add(newCar);
-		global::CameraController.Targets.Add(newCar.transform);
+		CameraController.Targets.Add(newCar.transform);
 	}
 }
